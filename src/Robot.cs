@@ -40,7 +40,6 @@ namespace Misatec.Serial.IO
           }
 
             private void Initialize() {
-            m_prtSerial.PortName = m_strSerialPortName;
             m_prtSerial.BaudRate = 9600;
             m_prtSerial.Parity = Parity.None;
             m_prtSerial.StopBits = StopBits.One;
@@ -51,14 +50,13 @@ namespace Misatec.Serial.IO
            }
 
         /// <summary>
-        /// Opens the port if needed but does not run Initialize, so a call before Open uses the
-        /// default port settings and no received-data forwarding is hooked up.
+        /// Opens the port if needed.
         /// </summary>
         public void SetNumberOfBlinks(int i)
         {
             if (!m_prtSerial.IsOpen)
             {
-                m_prtSerial.Open();
+                Open();
             }
 
             // Sends the count as decimal text followed by the port's NewLine, for example 3 goes
@@ -68,11 +66,11 @@ namespace Misatec.Serial.IO
             public void Open() {
             bool _switch = m_bolInitialized;
             if (_switch ==  false) {
-                // Runs once, so a later change to SerialPortName is not applied to the port.
                 Initialize();
             }
             _switch = m_prtSerial.IsOpen;
             if (_switch == false) {
+                m_prtSerial.PortName = m_strSerialPortName;
                 m_prtSerial.Open();
             }
            }

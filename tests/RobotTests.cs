@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.IO.Ports;
 using System.Reflection;
 using Misatec.Serial.IO;
@@ -8,11 +9,10 @@ public class RobotTests
 {
     string port = Environment.GetEnvironmentVariable("ROBOT_PORT");
 
-    Robot OpenRobot()
+    Robot NewRobot()
     {
         Robot robot = new Robot();
         robot.SerialPortName = port;
-        robot.Open();
         robot.Port.ReadTimeout = 5000;
         return robot;
     }
@@ -20,7 +20,11 @@ public class RobotTests
     [Fact]
     public void OpenUsesPortNameAndSettings()
     {
-        Robot robot = OpenRobot();
+        Robot robot = NewRobot();
+        robot.SerialPortName = port + ".missing";
+        Assert.Throws<IOException>(() => robot.Open());
+        robot.SerialPortName = port;
+        robot.Open();
         robot.Open();
         SerialPort p = robot.Port;
         Assert.True(p.IsOpen);
@@ -32,34 +36,41 @@ public class RobotTests
     [Fact]
     public void SetNumberOfBlinksSendsCountLine()
     {
-        Robot robot = OpenRobot();
+        Robot robot = NewRobot();
         robot.SetNumberOfBlinks(3);
         Assert.Equal("blinked 3", robot.Port.ReadLine());
+        Assert.Equal(9600, robot.Port.BaudRate);
         robot.Dispose();
     }
 
     [Fact]
     public void DataReceivedForwardsWithRobotAsSender()
     {
-        Robot robot = OpenRobot();
+        Robot robot = NewRobot();
+        robot.Open();
+        robot.Close();
+        robot.Open();
         MethodInfo raise = typeof(SerialPort).GetMethod("OnDataReceived", BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(SerialDataReceivedEventArgs) }, null);
         object[] args = { null };
         // Mono's SerialPort never raises DataReceived on Linux, so raise it as the port does on Windows.
         raise.Invoke(robot.Port, args);
         Robot sender = null;
         string line = null;
-        robot.DataReceived += (r, e) => { sender = r; line = r.Port.ReadLine(); };
+        int calls = 0;
+        robot.DataReceived += (r, e) => { calls++; sender = r; line = r.Port.ReadLine(); };
         robot.SetNumberOfBlinks(4);
         raise.Invoke(robot.Port, args);
         Assert.Same(robot, sender);
         Assert.Equal("blinked 4", line);
+        Assert.Equal(1, calls);
         robot.Dispose();
     }
 
     [Fact]
     public void CloseAndDisposeClosePort()
     {
-        Robot robot = OpenRobot();
+        Robot robot = NewRobot();
+        robot.Open();
         robot.Close();
         Assert.False(robot.Port.IsOpen);
         robot.Close();
