@@ -38,6 +38,7 @@ public class RobotTests
     {
         Robot robot = NewRobot();
         robot.SetNumberOfBlinks(3);
+        robot.Open();
         Assert.Equal("blinked 3", robot.Port.ReadLine());
         Assert.Equal(9600, robot.Port.BaudRate);
         robot.Dispose();
