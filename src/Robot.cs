@@ -64,12 +64,10 @@ namespace Misatec.Serial.IO
             m_prtSerial.WriteLine(i.ToString());
         }
             public void Open() {
-            bool _switch = m_bolInitialized;
-            if (_switch ==  false) {
+            if (!m_bolInitialized) {
                 Initialize();
             }
-            _switch = m_prtSerial.IsOpen;
-            if (_switch == false) {
+            if (!m_prtSerial.IsOpen) {
                 m_prtSerial.PortName = m_strSerialPortName;
                 m_prtSerial.Open();
             }
